@@ -7,7 +7,6 @@ using GMailBackupLib.EmailBackupItems;
 using GMailBackupLib;
 using GMailBackupLib.Events;
 using System.Windows.Forms;
-using GMailBackupLib.DomainObjects;
 using System.Configuration;
 using Chilkat;
 
@@ -295,9 +294,7 @@ namespace GMailBackupLib {
                     } // for
                     if (OnProgressEvent != null)
                     {
-                        // The assignment doubles PercentageWhole before it is reported. For
-                        // example, 100 becomes 200.
-                        OnProgressEvent(this, new OnProgressEventArgs(m_UserName, Message, PercentageWhole = PercentageWhole + PercentageWhole));                        
+                        OnProgressEvent(this, new OnProgressEventArgs(m_UserName, Message, PercentageWhole));                        
                     }
 
 
@@ -472,7 +469,7 @@ namespace GMailBackupLib {
                     } // for
                     if (OnProgressEvent != null)
                     {
-                        OnProgressEvent(this, new OnProgressEventArgs(m_UserName, Message, PercentageWhole = PercentageWhole + PercentageWhole));
+                        OnProgressEvent(this, new OnProgressEventArgs(m_UserName, Message, PercentageWhole));
                     }
 
 
@@ -1063,16 +1060,13 @@ namespace GMailBackupLib {
                     else
                     {
                         int recordsProcessed = 0;
+                        int rangeStart = 0;
+                        int rangeEnd = partialMsgCount;
                         for (int i = 1; i <= divCount; i++)
                         {
-                            int rangeStart = 0;
-                            int rangeEnd = 100;
-
                             MessageSet subsetMSG = new MessageSet();
-                            // Positions 0 to 100 inclusive, which is 101 ids per batch. The range
-                            // variables are declared inside the for loop, so every batch reads
-                            // from position 0.
-                            for (int j = rangeStart; j <= rangeEnd; j++)
+                            // Positions rangeStart to rangeEnd - 1: one batch of partialMsgCount ids.
+                            for (int j = rangeStart; j < rangeEnd; j++)
                             {
                                 int mseqNum = ms.GetId(j);
                                 subsetMSG.InsertId(mseqNum);
@@ -1098,13 +1092,12 @@ namespace GMailBackupLib {
                             {
                                 OnProgressEvent(this, new OnProgressEventArgs(m_UserName, Message, percentage));
                             }
-                            rangeStart = rangeStart + 100;
-                            rangeEnd = rangeEnd + 100;
+                            rangeStart = rangeStart + partialMsgCount;
+                            rangeEnd = rangeEnd + partialMsgCount;
 
 
                         }
-                        // Each batch is counted as 100 messages when working out what is left.
-                        accessedIndiCount = divCount * 100;
+                        accessedIndiCount = divCount * partialMsgCount;
 
 
                     }
@@ -1124,7 +1117,7 @@ namespace GMailBackupLib {
                     {
                         if (OnProgressEvent != null)
                         {
-                            OnProgressEvent(this, new OnProgressEventArgs(fName, Message, PercentageWhole = PercentageWhole + PercentageWhole));
+                            OnProgressEvent(this, new OnProgressEventArgs(fName, Message, PercentageWhole));
                         }
                     }
 
