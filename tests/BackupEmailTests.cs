@@ -21,6 +21,11 @@ namespace Tests
 
         private readonly string m_dir = TempDir();
 
+        public BackupEmailTests()
+        {
+            BackupEmail.stopDownloading(false);
+        }
+
         internal static string TempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "gmb-" + Guid.NewGuid().ToString("N"));
@@ -30,7 +35,6 @@ namespace Tests
 
         public void Dispose()
         {
-            BackupEmail.stopDownloading(false);
             Directory.Delete(m_dir, true);
         }
 
