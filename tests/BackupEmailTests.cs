@@ -85,6 +85,7 @@ namespace Tests
             Assert.Contains("INBOX", run.Completed);
             Assert.Contains("Work/Projects", run.Completed);
             Assert.DoesNotContain("[Gmail]/All Mail", run.Completed);
+            Assert.Contains(run.Progress, p => p > 0 && p < 100);
         }
 
         [Fact]

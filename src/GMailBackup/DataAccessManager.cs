@@ -119,7 +119,7 @@ namespace GMailBackup
         }
 
         /// <summary>
-        /// Writes an error row. With f_isMailError the row belongs to a mail's log row (LOGID).
+        /// Writes an error row of a mail's log row (LOGID).
         /// </summary>
         public void InsertErrorDetail(string[] f_columns, string[] f_values, bool f_isMailError)
         {

@@ -694,6 +694,7 @@ namespace GMailBackupLib {
                                             // Decremented before any outcome, so a failed message
                                             // still counts as handled.
                                             totIndiMsgCount = totIndiMsgCount - 1;
+                                            percentage = 100 * (ms.Count - totIndiMsgCount) / ms.Count;
 
                                             Chilkat.Email oExceptionEmail = null;
                                             Chilkat.Email objEmail = null;
@@ -903,6 +904,7 @@ namespace GMailBackupLib {
                                     // As in the group path, each message is counted as handled
                                     // before its outcome is known.
                                     totIndiMsgCount = totIndiMsgCount - 1;
+                                    percentage = 100 * (ms.Count - totIndiMsgCount) / ms.Count;
 
                                     Chilkat.Email objEmail = null;
                                     Chilkat.Email oExceptionEmail = null;

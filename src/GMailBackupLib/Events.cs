@@ -2,67 +2,14 @@ using System;
 
 namespace GMailBackupLib.Events
 {
-    public class OnFolderReadEventArgs : EventArgs
+    /// <summary>
+    /// A folder reached by the backup; Message is "Completed" once all its mails were read.
+    /// </summary>
+    public class OnFolderReadEventArgs : OnEmptyFolderReadEventArgs
     {
-        private string m_userName;
-        private string m_IMAP_hostname;
-        private string m_folderName;
-        private string m_folderPath;
-        private int m_folderCount;
-        private int m_subfolderCount;
-        private string m_message;
-        private int m_percent;
-
-        public string UserName
-        {
-            get { return m_userName; }
-        }
-
-        public string IMAPhostName
-        {
-            get { return m_IMAP_hostname; }
-        }
-
-        public string FolderName
-        {
-            get { return m_folderName; }
-        }
-
-        public string FolderPath
-        {
-            get { return m_folderPath; }
-        }
-
-        public int FolderCount
-        {
-            get { return m_folderCount; }
-        }
-
-        public int SubFolderCount
-        {
-            get { return m_subfolderCount; }
-        }
-
-        public string Message
-        {
-            get { return m_message; }
-        }
-
-        public int Percent
-        {
-            get { return m_percent; }
-        }
-
         public OnFolderReadEventArgs(String uName, string hostName, string fName, string fPath, int fCount, int sfCount, string message, int percent)
+            : base(uName, hostName, fName, fPath, fCount, sfCount, message, percent)
         {
-            m_userName = uName;
-            m_IMAP_hostname = hostName;
-            m_folderName = fName;
-            m_folderPath = fPath;
-            m_folderCount = fCount;
-            m_subfolderCount = sfCount;
-            m_message = message;
-            m_percent = percent;
         }
     }
 
