@@ -203,6 +203,46 @@ namespace Tests
         }
 
         [Fact]
+        public void BackupScreenChecksTheProfileAndTheDateRange()
+        {
+            m_form.LoadControllBackup();
+            ((Backup)Screen).btnStart.PerformClick();
+            Assert.Equal(Constants.ENTER_MANDATORY_FEILDS_MSG, m_alerts.Last());
+
+            ObjectHolder.PROFILEID = createProfile("Mine");
+            m_form.LoadControllBackup();
+            var backup = (Backup)Screen;
+            backup.rbRange.Checked = true;
+            backup.dtpFrom.Value = new DateTime(2025, 1, 2);
+            backup.dtpTo.Value = new DateTime(2025, 1, 2);
+            backup.btnStart.PerformClick();
+            Assert.Equal(Constants.TODATEGREATERTHANFROMDATE, m_alerts.Last());
+            Assert.False(ObjectHolder.ISBACKUPRUNNING);
+            Assert.Empty(m_bal.getHistory().Rows);
+        }
+
+        [Fact]
+        public void BackupWhoseLoginFailsIsInterrupted()
+        {
+            bool loginFailed = false;
+            BackupProgress.OnLoginFailed handler = () => loginFailed = true;
+            BackupProgress.LoginFailedEvent += handler;
+            try
+            {
+                m_form.LoadControllBackup();
+                m_bal.startBackup(m_bal.createProfile("Mine", BackupEmailTests.User, "wrong", m_dir, true), "FULL", DateTime.Now, DateTime.Now, "EML");
+                waitForBackup();
+            }
+            finally
+            {
+                BackupProgress.LoginFailedEvent -= handler;
+            }
+            Assert.True(loginFailed);
+            Assert.Equal("Interrupted", history()["STATUS"]);
+            Assert.Equal(Constants.INTERRUPT_BACKUP_MSG, ((Report)Screen).lblStatus.Text);
+        }
+
+        [Fact]
         public void RangeAndIncrementalBackupsSaveOnlyTheirMails()
         {
             int id = createProfile("Mine");
