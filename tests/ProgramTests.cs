@@ -42,17 +42,20 @@ namespace Tests
         private readonly string m_dir = BackupEmailTests.TempDir();
         private readonly BusinessAccessLayer m_bal = new BusinessAccessLayer();
         private readonly DataAccessManager m_dam = new DataAccessManager();
+        private bool m_isLoginFailed;
 
         public ProgramTests(MainWindowFixture fixture)
         {
             m_form = fixture.Form;
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database.sdf"));
             ObjectHolder.PROFILEID = 0;
-            Util.ShowMessage = (message, caption, buttons, icon) =>
-            {
-                m_alerts.Add(message);
-                return buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
-            };
+            Util.m_showMessage = new Util.OnShowMessage(this.answerAlert);
+        }
+
+        private DialogResult answerAlert(string f_message, string f_caption, MessageBoxButtons f_buttons, MessageBoxIcon f_icon)
+        {
+            m_alerts.Add(f_message);
+            return f_buttons == MessageBoxButtons.YesNo ? DialogResult.Yes : DialogResult.OK;
         }
 
         public void Dispose()
@@ -98,8 +101,7 @@ namespace Tests
 
         private string[] savedEml(string runFolder)
         {
-            string run = Path.Combine(m_dir, "Profile", BackupEmailTests.User, runFolder);
-            return Directory.GetFiles(run, "*.eml", SearchOption.AllDirectories).Select(Path.GetFileNameWithoutExtension).OrderBy(x => x).ToArray();
+            return BackupEmailTests.EmlNames(Path.Combine(m_dir, "Profile", BackupEmailTests.User, runFolder));
         }
 
         [Fact]
@@ -163,17 +165,19 @@ namespace Tests
         [Fact]
         public void EditAndDeleteAProfileFromTheProfileList()
         {
-            createProfile("Mine");
+            m_bal.createProfile("Mine", BackupEmailTests.User, BackupEmailTests.Password, m_dir, false);
             m_form.toolStripBtn_CreateProfile.PerformClick();
             ((ViewProfile)Screen).btnEdit.PerformClick();
 
             var edit = (CreateProfile)Screen;
             Assert.False(edit.txtMailId.Enabled);
+            Assert.False(edit.checkBoxSSL.Checked);
             Assert.Equal(BackupEmailTests.Password, edit.txtPassword.Text);
             edit.txtBackupFolder.Text = m_dir + "/other";
             edit.btnUpdateProfile.PerformClick();
             Assert.Equal(new[] { Constants.MSG_LOGIN_SUCCESSFULL, Constants.MSGPROFILEUPDATESUCCESSFULLY }, m_alerts);
             Assert.Equal(m_dir + "/other", m_bal.getProfiles().Rows[0]["DESTINATIONFOLDER"]);
+            Assert.Equal("False", m_bal.getProfiles().Rows[0]["ENABLESSL"]);
 
             ((ViewProfile)Screen).btnDelete.PerformClick();
             Assert.Equal(0, m_bal.getProfileCount());
@@ -190,12 +194,18 @@ namespace Tests
             waitForBackup();
 
             DataRow run = history();
-            Assert.Equal(BackupEmailTests.AllSubjects.OrderBy(x => x), savedEml(run["RUNFOLDER"].ToString()));
+            Assert.Equal(BackupEmailTests.AllSubjects, savedEml(run["RUNFOLDER"].ToString()));
             Assert.True(Directory.Exists(Path.Combine(run["BACKUPLOCATION"].ToString(), "Empty")));
+            Assert.True(Directory.Exists(Path.Combine(run["BACKUPLOCATION"].ToString(), "Archived newsletters~")));
+            Assert.False(Directory.Exists(Path.Combine(run["BACKUPLOCATION"].ToString(), "Archived newsletters")));
             Assert.Equal("Completed", run["STATUS"]);
             Assert.Equal(9L, run["MAILSAVEDCOUNT"]);
             DataTable log = m_dam.getDataTable("SELECT [STATUS] FROM LOGDETAIL WHERE LOGHISTORYID = @p0", run["LOGHISTORYID"]);
-            Assert.Equal(9, log.Rows.Cast<DataRow>().Count(r => r[0].ToString() == "SavedSuccessfully"));
+            Assert.Equal(9, log.Rows.Count);
+            foreach (DataRow row in log.Rows)
+            {
+                Assert.Equal("SavedSuccessfully", row[0]);
+            }
             var report = (Report)Screen;
             Assert.Equal(Constants.BACKUPCOMPLETED + run["BACKUPLOCATION"], report.lblStatus.Text);
             Assert.Equal("Mails saved: 9", report.lblCount.Text);
@@ -221,11 +231,15 @@ namespace Tests
             Assert.Empty(m_bal.getHistory().Rows);
         }
 
+        private void onLoginFailed()
+        {
+            m_isLoginFailed = true;
+        }
+
         [Fact]
         public void BackupWhoseLoginFailsIsInterrupted()
         {
-            bool loginFailed = false;
-            BackupProgress.OnLoginFailed handler = () => loginFailed = true;
+            BackupProgress.OnLoginFailed handler = new BackupProgress.OnLoginFailed(this.onLoginFailed);
             BackupProgress.LoginFailedEvent += handler;
             try
             {
@@ -237,7 +251,7 @@ namespace Tests
             {
                 BackupProgress.LoginFailedEvent -= handler;
             }
-            Assert.True(loginFailed);
+            Assert.True(m_isLoginFailed);
             Assert.Equal("Interrupted", history()["STATUS"]);
             Assert.Equal(Constants.INTERRUPT_BACKUP_MSG, ((Report)Screen).lblStatus.Text);
         }
@@ -246,9 +260,11 @@ namespace Tests
         public void RangeAndIncrementalBackupsSaveOnlyTheirMails()
         {
             int id = createProfile("Mine");
+            m_dam.insertRow("LOGHISTORY", new[] { "PROFILEID", "BACKUPTYPE", "STARTTIME", "STATUS" }, new object[] { id, "FULL", new DateTime(2025, 6, 1), "Completed" });
             m_bal.startBackup(id, "RANGE", new DateTime(2025, 1, 1), new DateTime(2025, 12, 31), "EML");
             waitForBackup();
             Assert.Equal(new[] { "Holiday photos", "Meeting notes", "Project review" }, savedEml(history()["RUNFOLDER"].ToString()));
+            Assert.Equal("Completed", history()["STATUS"]);
 
             string file = Path.Combine(Environment.GetEnvironmentVariable("IMAP_RUN_DIR") ?? "/tmp/gmailbackup-imap", "mail", BackupEmailTests.User, "INBOX", "cur", "9001:2,S");
             File.WriteAllText(file, "From: a@example.com\r\nSubject: Added today\r\nDate: " + DateTime.Now.ToString("r") + "\r\n\r\nNew.\r\n");
@@ -257,7 +273,7 @@ namespace Tests
                 Thread.Sleep(1000);
                 new BusinessAccessLayer().startBackup(id, "INCREMENTAL", DateTime.Now, DateTime.Now, "EML");
                 waitForBackup();
-                Assert.Equal(new[] { "Added today" }, savedEml(history()["RUNFOLDER"].ToString()));
+                Assert.Equal(new[] { "Added today", "Holiday photos" }, savedEml(history()["RUNFOLDER"].ToString()));
             }
             finally
             {
@@ -272,7 +288,10 @@ namespace Tests
             waitForBackup();
 
             string store = File.ReadAllText(history()["BACKUPLOCATION"].ToString());
-            Assert.All(BackupEmailTests.AllSubjects, subject => Assert.Contains("Subject: " + subject, store));
+            foreach (string subject in BackupEmailTests.AllSubjects)
+            {
+                Assert.Contains("Subject: " + subject, store);
+            }
             Assert.Contains("Folder: Work/Projects\r\n", store);
             Assert.Equal(9, ObjectHolder.MAILSAVEDCOUNT);
         }
@@ -321,7 +340,35 @@ namespace Tests
 
             Assert.Equal("Completed", history()["STATUS"]);
             Assert.Equal(9L, history()["MAILSAVEDCOUNT"]);
-            Assert.Equal(BackupEmailTests.AllSubjects.OrderBy(x => x), savedEml(history()["RUNFOLDER"].ToString()));
+            Assert.Equal(BackupEmailTests.AllSubjects, savedEml(history()["RUNFOLDER"].ToString()));
+
+            // The report of a past run, with nothing of that run left in the shared state.
+            ObjectHolder.ISINTERRUPTED = true;
+            ObjectHolder.MAILSAVEDCOUNT = 0;
+            ObjectHolder.BACKUPLOCATION = "";
+            m_form.toolStripBtn_History.PerformClick();
+            ((History)Screen).btnReport.PerformClick();
+            Assert.Equal(Constants.BACKUPCOMPLETED + history()["BACKUPLOCATION"], ((Report)Screen).lblStatus.Text);
+            Assert.Equal("Mails saved: 9", ((Report)Screen).lblCount.Text);
+        }
+
+        /// <summary>A second main window that closes as soon as it is shown.</summary>
+        private void runOtherWindow()
+        {
+            try
+            {
+                FrmMain other = new FrmMain();
+                other.Shown += new EventHandler(this.closeOnShown);
+                Application.Run(other);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+        }
+
+        private void closeOnShown(object sender, EventArgs e)
+        {
+            ((Form)sender).Close();
         }
 
         [Fact]
@@ -329,18 +376,7 @@ namespace Tests
         {
             m_form.LoadControllBackup();
             m_bal.startBackup(createProfile("Mine"), "FULL", DateTime.Now, DateTime.Now, "EML");
-            Thread window = new Thread(() =>
-            {
-                try
-                {
-                    FrmMain other = new FrmMain();
-                    other.Shown += (s, e) => other.Close();
-                    Application.Run(other);
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            });
+            Thread window = new Thread(new ThreadStart(this.runOtherWindow));
             window.SetApartmentState(ApartmentState.STA);
             window.Start();
             window.Join();

@@ -25,8 +25,8 @@ namespace GMailBackup
         internal static event OnDownloadStart DownloadStart;
 
         private static readonly log4net.ILog m_log = log4net.LogManager.GetLogger("ErrorWarning");
-        private static readonly byte[] s_key = new SHA256Managed().ComputeHash(Encoding.UTF8.GetBytes(Constants.PRODUCTNAME));
-        private static readonly byte[] s_iv = new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(Constants.PRODUCTNAME));
+        private static readonly byte[] m_key = new SHA256Managed().ComputeHash(Encoding.UTF8.GetBytes(Constants.PRODUCTNAME));
+        private static readonly byte[] m_iv = new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(Constants.PRODUCTNAME));
 
         private DataAccessManager m_objDAM = new DataAccessManager();
 
@@ -83,7 +83,7 @@ namespace GMailBackup
         internal string encryptPassword(string f_password)
         {
             using (Aes aes = Aes.Create())
-            using (ICryptoTransform encryptor = aes.CreateEncryptor(s_key, s_iv))
+            using (ICryptoTransform encryptor = aes.CreateEncryptor(m_key, m_iv))
             {
                 byte[] plain = Encoding.UTF8.GetBytes(f_password);
                 return Convert.ToBase64String(encryptor.TransformFinalBlock(plain, 0, plain.Length));
@@ -93,7 +93,7 @@ namespace GMailBackup
         internal string decryptPassword(string f_password)
         {
             using (Aes aes = Aes.Create())
-            using (ICryptoTransform decryptor = aes.CreateDecryptor(s_key, s_iv))
+            using (ICryptoTransform decryptor = aes.CreateDecryptor(m_key, m_iv))
             {
                 byte[] cipher = Convert.FromBase64String(f_password);
                 return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(cipher, 0, cipher.Length));
@@ -111,14 +111,14 @@ namespace GMailBackup
 
         /// <summary>
         /// Starts a backup of the profile on a worker thread. INCREMENTAL runs from the start of
-        /// the profile's last completed backup up to and including today.
+        /// the profile's last completed FULL or INCREMENTAL backup up to and including today.
         /// </summary>
         internal void startBackup(int f_profileID, string f_backupType, DateTime f_fromDate, DateTime f_toDate, string f_format)
         {
             m_profile = m_objDAM.getDataTable("SELECT * FROM PROFILE WHERE PROFILEID = @p0", f_profileID).Rows[0];
             if (f_backupType == "INCREMENTAL")
             {
-                object lastStart = m_objDAM.getDataTable("SELECT MAX(STARTTIME) FROM LOGHISTORY WHERE PROFILEID = @p0 AND STATUS = 'Completed'", f_profileID).Rows[0][0];
+                object lastStart = m_objDAM.getDataTable("SELECT MAX(STARTTIME) FROM LOGHISTORY WHERE PROFILEID = @p0 AND STATUS = 'Completed' AND BACKUPTYPE <> 'RANGE'", f_profileID).Rows[0][0];
                 f_fromDate = lastStart == DBNull.Value ? new DateTime(1900, 1, 1) : Convert.ToDateTime(lastStart).Date;
                 f_toDate = DateTime.Today.AddDays(1);
             }
@@ -175,7 +175,7 @@ namespace GMailBackup
             ObjectHolder.ISBACKUPRUNNING = true;
             BackupEmail.stopDownloading(false);
 
-            Thread worker = new Thread(runBackup);
+            Thread worker = new Thread(new ThreadStart(this.runBackup));
             worker.IsBackground = true;
             worker.Start();
         }
@@ -197,12 +197,12 @@ namespace GMailBackup
                 }
 
                 BackupEmail objBackup = new BackupEmail(m_profile["USERNAME"].ToString(), decryptPassword(m_profile["PASSWORD"].ToString()), 993, m_profile["ENABLESSL"].ToString() == "True", true, m_profile["DESTINATIONFOLDER"].ToString());
-                objBackup.OnLoginSuccessEvent += (s, e) => ObjectHolder.STATUSMESSAGE = Constants.DOWNLOAD_MAIL_STATUS_MSG;
-                objBackup.OnLoginFailureEvent += (s, e) => { ObjectHolder.ISLOGINFAILED = true; ObjectHolder.STATUSMESSAGE = Constants.LOGIN_FAILURE_STATUS_MSG; };
-                objBackup.OnProgressEvent += (s, e) => ObjectHolder.PERCENT = e.Percent;
-                objBackup.OnFolderReadEvent += onFolderRead;
-                objBackup.OnMailReadEvent += onMailRead;
-                objBackup.OnEmptyFolderReadEvent += onEmptyFolderRead;
+                objBackup.OnLoginSuccessEvent += new BackupEmail.OnLoginSuccessEventHandler(this.onLoginSuccess);
+                objBackup.OnLoginFailureEvent += new BackupEmail.OnLoginFailureEventHandler(this.onLoginFailure);
+                objBackup.OnProgressEvent += new BackupEmail.OnProgressEventHandler(this.onProgress);
+                objBackup.OnFolderReadEvent += new BackupEmail.OnFolderReadEventHandler(this.onFolderRead);
+                objBackup.OnMailReadEvent += new BackupEmail.OnMailReadEventHandler(this.onMailRead);
+                objBackup.OnEmptyFolderReadEvent += new BackupEmail.OnEmptyFolderReadEventHandler(this.onEmptyFolderRead);
 
                 if (m_isResume)
                 {
@@ -221,7 +221,7 @@ namespace GMailBackup
             {
                 // A stop inside the last folder still lets Start return true, so the run is
                 // complete only when every folder it began was also completed.
-                bool isCompleted = result && m_startedFolders.TrueForAll(m_completedFolders.Contains);
+                bool isCompleted = result && m_startedFolders.TrueForAll(new Predicate<string>(m_completedFolders.Contains));
                 ObjectHolder.ISINTERRUPTED = !isCompleted;
                 updateLogHistory(DateTime.Now, isCompleted);
                 ObjectHolder.ISBACKUPRUNNING = false;
@@ -242,6 +242,22 @@ namespace GMailBackup
                 }
             }
             return folders;
+        }
+
+        private void onLoginSuccess(object sender, OnLoginSuccessEventArgs e)
+        {
+            ObjectHolder.STATUSMESSAGE = Constants.DOWNLOAD_MAIL_STATUS_MSG;
+        }
+
+        private void onLoginFailure(object sender, OnLoginFailureEventArgs e)
+        {
+            ObjectHolder.ISLOGINFAILED = true;
+            ObjectHolder.STATUSMESSAGE = Constants.LOGIN_FAILURE_STATUS_MSG;
+        }
+
+        private void onProgress(object sender, OnProgressEventArgs e)
+        {
+            ObjectHolder.PERCENT = e.Percent;
         }
 
         private void onFolderRead(object sender, OnFolderReadEventArgs e)

@@ -12,7 +12,7 @@ namespace GMailBackup
     /// </summary>
     internal class DataAccessManager
     {
-        private static readonly object s_lock = new object();
+        private static readonly object m_lock = new object();
 
         private const string SCHEMA =
             "CREATE TABLE IF NOT EXISTS PROFILE (PROFILEID INTEGER PRIMARY KEY AUTOINCREMENT, PROFILENAME TEXT, USERNAME TEXT, PASSWORD TEXT, DESTINATIONFOLDER TEXT, ENABLESSL TEXT);" +
@@ -54,7 +54,7 @@ namespace GMailBackup
         /// </summary>
         internal DataTable getDataTable(string f_sql, params object[] f_values)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 using (SqliteConnection connection = open())
                 using (SqliteCommand query = command(connection, f_sql, f_values))
@@ -72,7 +72,7 @@ namespace GMailBackup
         /// </summary>
         internal int executeNonQuery(string f_sql, params object[] f_values)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 using (SqliteConnection connection = open())
                 using (SqliteCommand statement = command(connection, f_sql, f_values))
@@ -92,7 +92,7 @@ namespace GMailBackup
             {
                 names[i] = "@p" + i;
             }
-            lock (s_lock)
+            lock (m_lock)
             {
                 using (SqliteConnection connection = open())
                 using (SqliteCommand insert = command(connection, "INSERT INTO " + f_table + " (" + string.Join(", ", f_columns) + ") VALUES (" + string.Join(", ", names) + "); SELECT last_insert_rowid();", f_values))

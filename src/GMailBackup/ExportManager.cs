@@ -99,13 +99,11 @@ namespace GMailBackup
             }
             else
             {
-                // A single-level name is cut to 20 characters here without the "~" marker, unlike
-                // SaveEML.
                 if (fname.Length > 20)
                 {
                     try
                     {
-                        fname = fname.Substring(0, 20);
+                        fname = fname.Substring(0, 20) + "~";
                     }
                     catch (Exception ex)
                     {

@@ -47,9 +47,23 @@ namespace GMailBackup.Controlls
             if (ObjectHolder.PROFILEID != 0)
                 cmbProfile.SelectedValue = Convert.ToInt64(ObjectHolder.PROFILEID); // SQLite gives ids as 64-bit integers
 
-            rbRange.CheckedChanged += (s, e) => dtpFrom.Enabled = dtpTo.Enabled = rbRange.Checked;
-            btnStart.Click += btnStart_Click;
-            btnCancel.Click += (s, e) => { if (CancelReport != null) CancelReport(); };
+            rbRange.CheckedChanged += new EventHandler(this.rbRange_CheckedChanged);
+            btnStart.Click += new EventHandler(this.btnStart_Click);
+            btnCancel.Click += new EventHandler(this.btnCancel_Click);
+        }
+
+        /// <summary>
+        /// The dates are asked only for a date-range backup.
+        /// </summary>
+        private void rbRange_CheckedChanged(object sender, EventArgs e)
+        {
+            dtpFrom.Enabled = dtpTo.Enabled = rbRange.Checked;
+        }
+
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            if (CancelReport != null)
+                CancelReport();
         }
 
         private void btnStart_Click(object sender, EventArgs e)

@@ -29,8 +29,8 @@ namespace GMailBackup.Controlls
         {
             Controls.Add(new Label { Text = "Backup in progress", Font = new Font(Font.FontFamily, 14F, FontStyle.Bold), Location = new Point(30, 20), AutoSize = true });
             Controls.AddRange(new Control[] { lblStatus, lblFolder, lblCount, progressBar, btnCancel });
-            btnCancel.Click += btnCancel_Click;
-            m_timer.Tick += (s, e) => refreshProgress();
+            btnCancel.Click += new EventHandler(this.btnCancel_Click);
+            m_timer.Tick += new EventHandler(this.m_timer_Tick);
             m_timer.Start();
             refreshProgress();
         }
@@ -62,6 +62,11 @@ namespace GMailBackup.Controlls
                 if (Parent != null && CancelDownload != null)
                     CancelDownload();
             }
+        }
+
+        private void m_timer_Tick(object sender, EventArgs e)
+        {
+            refreshProgress();
         }
 
         private void btnCancel_Click(object sender, EventArgs e)

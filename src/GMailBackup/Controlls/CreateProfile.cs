@@ -23,12 +23,11 @@ namespace GMailBackup.Controlls
         internal TextBox txtMailId = new TextBox();
         internal TextBox txtPassword = new TextBox { UseSystemPasswordChar = true };
         internal TextBox txtBackupFolder = new TextBox();
-        internal CheckBox checkBoxSSL = new CheckBox { Text = "Use secured connection (SSL)", Checked = true, AutoSize = true };
+        internal CheckBox checkBoxSSL = new CheckBox { Text = "Use secured connection (SSL)", AutoSize = true };
         internal Button btnCreateProfile = new Button { Text = "Create", Width = 100 };
         internal Button btnUpdateProfile = new Button { Text = "Update", Width = 100, Visible = false };
         internal Button btnExistingProfile = new Button { Text = "Use existing profile", Width = 150 };
         internal Button btnCancel = new Button { Text = "Cancel", Width = 100 };
-        private Button btnBrowse = new Button { Text = "Browse...", Width = 80 };
 
         public CreateProfile()
         {
@@ -42,18 +41,16 @@ namespace GMailBackup.Controlls
                 boxes[i].Width = 300;
                 Controls.Add(boxes[i]);
             }
-            btnBrowse.Location = new Point(480, 174);
             checkBoxSSL.Location = new Point(170, 215);
             btnCreateProfile.Location = btnUpdateProfile.Location = new Point(170, 260);
             btnCancel.Location = new Point(280, 260);
             btnExistingProfile.Location = new Point(390, 260);
-            Controls.AddRange(new Control[] { btnBrowse, checkBoxSSL, btnCreateProfile, btnUpdateProfile, btnCancel, btnExistingProfile });
+            Controls.AddRange(new Control[] { checkBoxSSL, btnCreateProfile, btnUpdateProfile, btnCancel, btnExistingProfile });
 
-            btnBrowse.Click += btnBrowse_Click;
-            btnCreateProfile.Click += btnCreateProfile_Click;
-            btnUpdateProfile.Click += btnUpdateProfile_Click;
-            btnCancel.Click += btnCancel_Click;
-            btnExistingProfile.Click += (s, e) => ((FrmMain)FindForm()).LoadControllBackup();
+            btnCreateProfile.Click += new EventHandler(this.btnCreateProfile_Click);
+            btnUpdateProfile.Click += new EventHandler(this.btnUpdateProfile_Click);
+            btnCancel.Click += new EventHandler(this.btnCancel_Click);
+            btnExistingProfile.Click += new EventHandler(this.btnExistingProfile_Click);
         }
 
         private static DialogResult showAlert(string f_message)
@@ -136,13 +133,12 @@ namespace GMailBackup.Controlls
             }
         }
 
-        private void btnBrowse_Click(object sender, EventArgs e)
+        /// <summary>
+        /// Goes on to the backup of a profile that already exists.
+        /// </summary>
+        private void btnExistingProfile_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog dialog = new FolderBrowserDialog())
-            {
-                if (dialog.ShowDialog() == DialogResult.OK)
-                    txtBackupFolder.Text = dialog.SelectedPath;
-            }
+            ((FrmMain)FindForm()).LoadControllBackup();
         }
     }
 }

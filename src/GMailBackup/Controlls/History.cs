@@ -28,11 +28,30 @@ namespace GMailBackup.Controlls
             Controls.Add(new Label { Text = "History", Font = new Font(Font.FontFamily, 14F, FontStyle.Bold), Location = new Point(30, 20), AutoSize = true });
             Controls.AddRange(new Control[] { gridHistory, btnReport, btnResume, btnCancel });
             gridHistory.DataSource = new BusinessAccessLayer().getHistory();
-            gridHistory.DataBindingComplete += (s, e) => gridHistory.Columns["LOGHISTORYID"].Visible = false;
-            gridHistory.SelectionChanged += (s, e) => btnResume.Enabled = selectedBackup() != null && selectedBackup()["STATUS"].ToString() == "Interrupted";
-            btnReport.Click += btnReport_Click;
-            btnResume.Click += btnResume_Click;
-            btnCancel.Click += (s, e) => { if (CancelHistoryReport != null) CancelHistoryReport(); };
+            gridHistory.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(this.gridHistory_DataBindingComplete);
+            gridHistory.SelectionChanged += new EventHandler(this.gridHistory_SelectionChanged);
+            btnReport.Click += new EventHandler(this.btnReport_Click);
+            btnResume.Click += new EventHandler(this.btnResume_Click);
+            btnCancel.Click += new EventHandler(this.btnCancel_Click);
+        }
+
+        private void gridHistory_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            gridHistory.Columns["LOGHISTORYID"].Visible = false;
+        }
+
+        /// <summary>
+        /// Only an interrupted backup can be resumed.
+        /// </summary>
+        private void gridHistory_SelectionChanged(object sender, EventArgs e)
+        {
+            btnResume.Enabled = selectedBackup() != null && selectedBackup()["STATUS"].ToString() == "Interrupted";
+        }
+
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            if (CancelHistoryReport != null)
+                CancelHistoryReport();
         }
 
         private DataRow selectedBackup()

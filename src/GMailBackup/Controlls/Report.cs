@@ -27,7 +27,13 @@ namespace GMailBackup.Controlls
                 lblStatus.Text += Environment.NewLine + Constants.MSGDEMOMAIL + Constants.DEMOMAILCOUNT + " mails.";
             lblCount.Text = "Mails saved: " + ObjectHolder.MAILSAVEDCOUNT;
             lblErrors.Text = ObjectHolder.ERRORCOUNT == 0 ? Constants.ZEROERRORCOUNT : "Errors: " + ObjectHolder.ERRORCOUNT;
-            btnOk.Click += (s, e) => { if (OkButton != null) OkButton(); };
+            btnOk.Click += new EventHandler(this.btnOk_Click);
+        }
+
+        private void btnOk_Click(object sender, EventArgs e)
+        {
+            if (OkButton != null)
+                OkButton();
         }
     }
 }

@@ -30,14 +30,22 @@ namespace GMailBackup.Controlls
             Controls.Add(new Label { Text = "Profiles", Font = new Font(Font.FontFamily, 14F, FontStyle.Bold), Location = new Point(30, 20), AutoSize = true });
             Controls.AddRange(new Control[] { gridProfiles, btnEdit, btnDelete, btnCancel });
             gridProfiles.DataSource = new BusinessAccessLayer().getProfiles();
-            gridProfiles.DataBindingComplete += (s, e) =>
-            {
-                gridProfiles.Columns["PROFILEID"].Visible = false;
-                gridProfiles.Columns["PASSWORD"].Visible = false;
-            };
-            btnEdit.Click += btnEdit_Click;
-            btnDelete.Click += btnDelete_Click;
-            btnCancel.Click += (s, e) => { if (Cancel != null) Cancel(); };
+            gridProfiles.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(this.gridProfiles_DataBindingComplete);
+            btnEdit.Click += new EventHandler(this.btnEdit_Click);
+            btnDelete.Click += new EventHandler(this.btnDelete_Click);
+            btnCancel.Click += new EventHandler(this.btnCancel_Click);
+        }
+
+        private void gridProfiles_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            gridProfiles.Columns["PROFILEID"].Visible = false;
+            gridProfiles.Columns["PASSWORD"].Visible = false;
+        }
+
+        private void btnCancel_Click(object sender, EventArgs e)
+        {
+            if (Cancel != null)
+                Cancel();
         }
 
         private DataRow selectedProfile()

@@ -33,9 +33,21 @@ namespace PrinoVex.Gadgets
             lblFirst = new Label { Location = new Point(60, 105), AutoSize = true };
             lnkHelp = new LinkLabel { Text = "Help", Location = new Point(40, 145), AutoSize = true, Font = new Font(Font.FontFamily, 11F) };
             lblSecond = new Label { Location = new Point(60, 170), AutoSize = true };
-            lnkFirst.LinkClicked += (s, e) => { if (SendProductLinkEvent != null) SendProductLinkEvent(this, new LinkEventArgs()); };
-            lnkHelp.LinkClicked += (s, e) => { if (SendHelpLinkEvent != null) SendHelpLinkEvent(this, new LinkEventArgs()); };
+            lnkFirst.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkFirst_LinkClicked);
+            lnkHelp.LinkClicked += new LinkLabelLinkClickedEventHandler(this.lnkHelp_LinkClicked);
             Controls.AddRange(new Control[] { lblTitle, lnkFirst, lblFirst, lnkHelp, lblSecond });
+        }
+
+        private void lnkFirst_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            if (SendProductLinkEvent != null)
+                SendProductLinkEvent(this, new LinkEventArgs());
+        }
+
+        private void lnkHelp_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            if (SendHelpLinkEvent != null)
+                SendHelpLinkEvent(this, new LinkEventArgs());
         }
 
         public string FirstLink

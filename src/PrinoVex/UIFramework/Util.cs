@@ -26,11 +26,17 @@ namespace PrinoVex.UIFramework
     /// </summary>
     public static class Util
     {
+        internal delegate DialogResult OnShowMessage(string f_message, string f_caption, MessageBoxButtons f_buttons, MessageBoxIcon f_icon);
+
         /// <summary>
         /// Shows the alert and returns the button pressed; tests put their own answer here.
         /// </summary>
-        internal static Func<string, string, MessageBoxButtons, MessageBoxIcon, DialogResult> ShowMessage =
-            (message, caption, buttons, icon) => MessageBox.Show(message, caption, buttons, icon);
+        internal static OnShowMessage m_showMessage = new OnShowMessage(Util.showMessageBox);
+
+        private static DialogResult showMessageBox(string f_message, string f_caption, MessageBoxButtons f_buttons, MessageBoxIcon f_icon)
+        {
+            return MessageBox.Show(f_message, f_caption, f_buttons, f_icon);
+        }
 
         /// <summary>
         /// The licence check. No licence key or licence server exists for this build, so it
@@ -45,12 +51,12 @@ namespace PrinoVex.UIFramework
         {
             MessageBoxButtons buttons = f_choice == Choice.YESNO ? MessageBoxButtons.YesNo : MessageBoxButtons.OK;
             MessageBoxIcon icon = f_iconType == IconType.ERROR ? MessageBoxIcon.Error : MessageBoxIcon.Information;
-            return ShowMessage(f_message, f_caption, buttons, icon);
+            return m_showMessage(f_message, f_caption, buttons, icon);
         }
 
         public static void ShowAboutUs(string f_companyName, string f_productName, string f_version, string f_webSite)
         {
-            ShowMessage(f_productName + Environment.NewLine + "Version " + f_version + Environment.NewLine + Environment.NewLine + "(c) " + f_companyName + Environment.NewLine + f_webSite,
+            m_showMessage(f_productName + Environment.NewLine + "Version " + f_version + Environment.NewLine + Environment.NewLine + "(c) " + f_companyName + Environment.NewLine + f_webSite,
                 "About " + f_productName, MessageBoxButtons.OK, MessageBoxIcon.Information);
         }
     }
