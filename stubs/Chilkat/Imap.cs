@@ -5,7 +5,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using MailKit;
 using MailKit.Net.Imap;
@@ -31,20 +32,38 @@ namespace Chilkat
 
         public bool Connect(string hostname)
         {
-            return Try(() =>
+            try
             {
                 Disconnect();
                 string host = Environment.GetEnvironmentVariable("CHILKAT_IMAP_HOST");
                 m_client = new ImapClient();
-                m_client.ServerCertificateValidationCallback = (s, c, h, e) => true;
+                m_client.ServerCertificateValidationCallback = new RemoteCertificateValidationCallback(AcceptCertificate);
                 m_client.Connect(string.IsNullOrEmpty(host) ? hostname : host, Port,
                     Ssl ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.None);
-            });
+                return Succeeded();
+            }
+            catch (Exception ex)
+            {
+                return Failed(ex);
+            }
+        }
+
+        private static bool AcceptCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors errors)
+        {
+            return true;
         }
 
         public bool Login(string login, string password)
         {
-            return Try(() => m_client.Authenticate(login, password));
+            try
+            {
+                m_client.Authenticate(login, password);
+                return Succeeded();
+            }
+            catch (Exception ex)
+            {
+                return Failed(ex);
+            }
         }
 
         public bool Disconnect()
@@ -52,94 +71,152 @@ namespace Chilkat
             m_selected = null;
             if (m_client == null)
                 return true;
-            return Try(() => { if (m_client.IsConnected) m_client.Disconnect(true); m_client.Dispose(); m_client = null; });
+            try
+            {
+                if (m_client.IsConnected)
+                    m_client.Disconnect(true);
+                m_client.Dispose();
+                m_client = null;
+                return Succeeded();
+            }
+            catch (Exception ex)
+            {
+                return Failed(ex);
+            }
         }
 
         /// <summary>Folders matching reference + pattern ('*' any text, '%' any text but the separator).</summary>
         public Mailboxes ListMailboxes(string reference, string wildcardedMailbox)
         {
-            Mailboxes boxes = null;
-            Try(() =>
+            try
             {
                 var ns = m_client.PersonalNamespaces[0];
                 string sep = Regex.Escape(ns.DirectorySeparator.ToString());
                 string pattern = "^" + Regex.Escape((reference ?? "") + wildcardedMailbox)
                     .Replace(@"\*", ".*").Replace("%", "[^" + sep + "]*") + "$";
-                var names = m_client.GetFolders(ns).Select(f => f.FullName)
-                    .Where(n => Regex.IsMatch(n, pattern, RegexOptions.IgnoreCase)).ToList();
-                boxes = new Mailboxes(names);
-            });
-            return boxes;
+                var names = new List<string>();
+                foreach (var folder in m_client.GetFolders(ns))
+                {
+                    if (Regex.IsMatch(folder.FullName, pattern, RegexOptions.IgnoreCase))
+                        names.Add(folder.FullName);
+                }
+                Succeeded();
+                return new Mailboxes(names);
+            }
+            catch (Exception ex)
+            {
+                Failed(ex);
+                return null;
+            }
         }
 
         public bool SelectMailbox(string mailbox)
         {
             m_selected = null;
-            return Try(() =>
+            try
             {
                 var folder = (ImapFolder)m_client.GetFolder(mailbox);
                 folder.Open(FolderAccess.ReadWrite);
                 m_selected = folder;
-            });
+                return Succeeded();
+            }
+            catch (Exception ex)
+            {
+                return Failed(ex);
+            }
         }
 
         /// <summary>Sends the search text to the server as is; bUid chooses UIDs or sequence numbers.</summary>
         public MessageSet Search(string criteria, bool bUid)
         {
-            MessageSet set = null;
-            Try(() =>
+            try
             {
                 IList<UniqueId> uids = Selected().Search(criteria).UniqueIds;
-                set = new MessageSet { HasUids = bUid };
+                var set = new MessageSet { HasUids = bUid };
                 if (bUid)
-                    foreach (var uid in uids) set.InsertId((int)uid.Id);
+                {
+                    foreach (var uid in uids)
+                        set.InsertId((int)uid.Id);
+                }
                 else
-                    foreach (var s in Selected().Fetch(uids, MessageSummaryItems.UniqueId).OrderBy(s => s.Index))
-                        set.InsertId(s.Index + 1);
-            });
-            return set;
+                {
+                    var indexes = new List<int>();
+                    foreach (var summary in Selected().Fetch(uids, MessageSummaryItems.UniqueId))
+                        indexes.Add(summary.Index);
+                    indexes.Sort();
+                    foreach (int index in indexes)
+                        set.InsertId(index + 1);
+                }
+                Succeeded();
+                return set;
+            }
+            catch (Exception ex)
+            {
+                Failed(ex);
+                return null;
+            }
         }
 
         public EmailBundle FetchHeaders(MessageSet messageSet)
         {
-            EmailBundle bundle = null;
-            Try(() =>
+            try
             {
                 var items = MessageSummaryItems.UniqueId | MessageSummaryItems.Headers;
                 var summaries = messageSet.HasUids
                     ? Selected().Fetch(Uids(messageSet), items)
                     : Selected().Fetch(Indexes(messageSet), items);
-                bundle = new EmailBundle();
+                var byId = new Dictionary<int, IMessageSummary>();
+                foreach (var summary in summaries)
+                    byId[messageSet.HasUids ? (int)summary.UniqueId.Id : summary.Index + 1] = summary;
+                var bundle = new EmailBundle();
                 foreach (int id in messageSet.Ids)
                 {
-                    var s = summaries.FirstOrDefault(m => (messageSet.HasUids ? (int)m.UniqueId.Id : m.Index + 1) == id);
-                    if (s == null)
+                    if (!byId.ContainsKey(id))
                         continue;
                     var mem = new MemoryStream();
-                    s.Headers.WriteTo(mem);
+                    byId[id].Headers.WriteTo(mem);
                     bundle.Add(new Email(mem.ToArray()));
                 }
-            });
-            return bundle;
+                Succeeded();
+                return bundle;
+            }
+            catch (Exception ex)
+            {
+                Failed(ex);
+                return null;
+            }
         }
 
         public EmailBundle FetchBundle(MessageSet messageSet)
         {
-            EmailBundle bundle = null;
-            Try(() =>
+            try
             {
-                bundle = new EmailBundle();
+                var bundle = new EmailBundle();
                 foreach (int id in messageSet.Ids)
                     bundle.Add(Fetch(id, messageSet.HasUids));
-            });
-            return bundle;
+                Succeeded();
+                return bundle;
+            }
+            catch (Exception ex)
+            {
+                Failed(ex);
+                return null;
+            }
         }
 
         public Email FetchSingle(int msgId, bool bUid)
         {
-            Email email = null;
-            Try(() => email = Fetch(msgId, bUid));
-            return email;
+            try
+            {
+                Email email = Fetch(msgId, bUid);
+                Succeeded();
+                return email;
+            }
+            catch (Exception ex)
+            {
+                Failed(ex);
+                return null;
+            }
         }
 
         private Email Fetch(int id, bool bUid)
@@ -161,27 +238,30 @@ namespace Chilkat
 
         private static IList<UniqueId> Uids(MessageSet set)
         {
-            return set.Ids.Select(id => new UniqueId((uint)id)).ToList();
+            var uids = new List<UniqueId>();
+            foreach (int id in set.Ids)
+                uids.Add(new UniqueId((uint)id));
+            return uids;
         }
 
         private static IList<int> Indexes(MessageSet set)
         {
-            return set.Ids.Select(id => id - 1).ToList();
+            var indexes = new List<int>();
+            foreach (int id in set.Ids)
+                indexes.Add(id - 1);
+            return indexes;
         }
 
-        private bool Try(Action action)
+        private bool Succeeded()
         {
-            try
-            {
-                action();
-                LastErrorText = "";
-                return true;
-            }
-            catch (Exception ex)
-            {
-                LastErrorText = ex.Message;
-                return false;
-            }
+            LastErrorText = "";
+            return true;
+        }
+
+        private bool Failed(Exception ex)
+        {
+            LastErrorText = ex.Message;
+            return false;
         }
     }
 }
