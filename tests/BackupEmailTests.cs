@@ -16,7 +16,6 @@ namespace Tests
     {
         internal const string User = "tester@example.com";
         internal const string Password = "secret";
-        internal static readonly string[] InboxSubjects = { "Holiday photos", "Invoice November", "March report", "Meeting notes", "Summer plans", "Welcome to the team" };
         internal static readonly string[] AllSubjects = { "Holiday photos", "Invoice November", "March report", "Meeting notes", "Newsletter September", "Project plan", "Project review", "Summer plans", "Welcome to the team" };
 
         private readonly string m_dir = TempDir();
@@ -79,7 +78,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SaveEmlFromMSetWritesEmlFilesUnderTheRunFolder()
+        public void SaveEmlFromMSetWritesTheSetsMailsEachToAFileOfItsOwn()
         {
             var backup = new BackupEmail(User, Password, 993, true, true, m_dir);
             backup.Start(new DateTime(2030, 1, 1), new DateTime(2030, 1, 2), true, "run1", 4, "RANGE");
@@ -87,10 +86,11 @@ namespace Tests
             var imap = new Chilkat.Imap { Port = 993 };
             Assert.True(backup.ConnectToImapServer(ref imap, User, Password));
             imap.SelectMailbox("INBOX");
-            var set = imap.Search("ALL", true);
-            backup.SaveEmlFromMSet(imap, imap.FetchBundle(set), "Saved", User, Password, set);
+            var set = imap.Search("SINCE 1-Jan-2025", true);
+            backup.SaveEmlFromMSet(imap, imap.FetchBundle(set), "INBOX", User, Password, set);
+            backup.SaveEmlFromMSet(imap, imap.FetchBundle(set), "INBOX", User, Password, set);
 
-            Assert.Equal(InboxSubjects, EmlNames(Path.Combine(m_dir, "Profile", User, "run1", "Saved")));
+            Assert.Equal(new[] { "Holiday photos", "Holiday photos_0", "Meeting notes", "Meeting notes_0" }, EmlNames(Path.Combine(m_dir, "Profile", User, "run1", "INBOX")));
         }
 
         [Fact]
@@ -100,7 +100,7 @@ namespace Tests
             var day = new DateTime(2024, 3, 5);
             Assert.Equal("ALL", backup.getFilterString(day, day.AddDays(4), "FULL"));
             Assert.Equal("SINCE 5-MAR-2024 BEFORE 9-MAR-2024", backup.getFilterString(day, day.AddDays(4), "RANGE"));
-            Assert.Equal("SENTON 5-MAR-2024", backup.getFilterString(day, day, "INCREMENTAL"));
+            Assert.Equal("SENTON 5-MAR-2024", backup.getFilterString(day.AddHours(9), day.AddHours(17), "INCREMENTAL"));
         }
     }
 }

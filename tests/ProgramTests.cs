@@ -43,6 +43,7 @@ namespace Tests
         private readonly BusinessAccessLayer m_bal = new BusinessAccessLayer();
         private readonly DataAccessManager m_dam = new DataAccessManager();
         private bool m_isLoginFailed;
+        private readonly List<Control> m_shown = new List<Control>();
 
         public ProgramTests(MainWindowFixture fixture)
         {
@@ -50,6 +51,12 @@ namespace Tests
             File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Database.sdf"));
             ObjectHolder.PROFILEID = 0;
             Util.m_showMessage = new Util.OnShowMessage(this.answerAlert);
+            m_form.panelforUserControl.ControlAdded += new ControlEventHandler(this.onScreenShown);
+        }
+
+        private void onScreenShown(object sender, ControlEventArgs e)
+        {
+            m_shown.Add(e.Control);
         }
 
         private DialogResult answerAlert(string f_message, string f_caption, MessageBoxButtons f_buttons, MessageBoxIcon f_icon)
@@ -60,6 +67,7 @@ namespace Tests
 
         public void Dispose()
         {
+            m_form.panelforUserControl.ControlAdded -= new ControlEventHandler(this.onScreenShown);
             Constants.DEMOMAILCOUNT = 100;
             Directory.Delete(m_dir, true);
         }
@@ -189,9 +197,12 @@ namespace Tests
         {
             ObjectHolder.PROFILEID = createProfile("Mine");
             m_form.LoadControllBackup();
+            m_form.LoadControllProfile();
+            m_form.LoadControllBackup();
             ((Backup)Screen).btnStart.PerformClick();
             Assert.False(m_form.toolStripBtn_Backup.Enabled);
             waitForBackup();
+            Assert.Single(m_shown.OfType<BackupProgress>());
 
             DataRow run = history();
             Assert.Equal(BackupEmailTests.AllSubjects, savedEml(run["RUNFOLDER"].ToString()));
@@ -210,6 +221,29 @@ namespace Tests
             Assert.Equal(Constants.BACKUPCOMPLETED + run["BACKUPLOCATION"], report.lblStatus.Text);
             Assert.Equal("Mails saved: 9", report.lblCount.Text);
             Assert.Equal(Constants.ZEROERRORCOUNT, report.lblErrors.Text);
+        }
+
+        [Fact]
+        public void SaveEmlGivesEveryMailAFileOfItsOwnEndingInEml()
+        {
+            var imap = new Chilkat.Imap { Port = 993 };
+            Assert.True(new GMailBackupLib.BackupEmail(BackupEmailTests.User, BackupEmailTests.Password, 993, true, true, m_dir).ConnectToImapServer(ref imap, BackupEmailTests.User, BackupEmailTests.Password));
+            imap.SelectMailbox("INBOX");
+            Chilkat.Email email = imap.FetchSingle(imap.Search("ALL", true).GetId(0), true);
+            var export = new ExportManager();
+            string finalPath = null;
+            for (int i = 0; i < 102; i++)
+            {
+                Assert.True(export.SaveEML(email, 0, null, "INBOX", 0, m_dir, BackupEmailTests.User, "FULL", "run1", false, out finalPath));
+            }
+            Assert.Equal(102, Directory.GetFiles(finalPath).Length);
+
+            // A path over 255 characters: the name is cut, not the extension.
+            string longDir = Path.Combine(m_dir, new string('d', 201 - m_dir.Length));
+            Assert.True(export.SaveEML(email, 0, null, "INBOX", 0, longDir, BackupEmailTests.User, "FULL", "run1", false, out finalPath));
+            string saved = Directory.GetFiles(finalPath).Single();
+            Assert.EndsWith(".eml", saved);
+            Assert.InRange(saved.Length, 250, 255);
         }
 
         [Fact]
@@ -347,7 +381,9 @@ namespace Tests
             ObjectHolder.MAILSAVEDCOUNT = 0;
             ObjectHolder.BACKUPLOCATION = "";
             m_form.toolStripBtn_History.PerformClick();
+            m_shown.Clear();
             ((History)Screen).btnReport.PerformClick();
+            Assert.Single(m_shown.OfType<Report>());
             Assert.Equal(Constants.BACKUPCOMPLETED + history()["BACKUPLOCATION"], ((Report)Screen).lblStatus.Text);
             Assert.Equal("Mails saved: 9", ((Report)Screen).lblCount.Text);
         }

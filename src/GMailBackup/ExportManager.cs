@@ -283,19 +283,17 @@ namespace GMailBackup
                     subject = subject.Substring(0, 100) + "~";
 
                 newFileName = subject + ".eml";
-                // Adds a "_0".."_99" suffix when a file with the same subject already exists in
-                // the folder.
-                Path = generateFilePath(Path, newFileName);
 
-                int length = Path.Length;
-                // A path over 255 characters is cut to 250, which can drop the ".eml" extension or
-                // part of the name.
+                int length = System.IO.Path.Combine(Path, newFileName).Length;
+                // A path over 255 characters has its subject cut, so the path is 250 characters
+                // with ".eml" kept.
                 if (length > 255)
                 {
-                    Path = Path.Substring(0, 250);
+                    newFileName = subject.Substring(0, Math.Max(0, subject.Length - (length - 250))) + ".eml";
                 }
-                // The writer opens in append mode, so writing to a path that already exists adds
-                // the message to that file instead of replacing it.
+                // Adds a "_0", "_1", ... suffix when a file with the same name already exists in
+                // the folder.
+                Path = generateFilePath(Path, newFileName);
                 StreamWriter sw = new StreamWriter(Path, true);
                 sw.WriteLine(email.GetMime());
                 sw.Close();
@@ -325,11 +323,10 @@ namespace GMailBackup
             {
                 fullPath = System.IO.Path.Combine(f_path, f_subject);
 
-                // Suffixes 0 to 99 are tried in order. If all of them are taken, the "_99" path is
-                // returned as is.
+                // Suffixes 0, 1, ... are tried in order until a free name is found.
                 if (File.Exists(fullPath))
                 {
-                    for (int i = 0; i < 100; i++)
+                    for (int i = 0; ; i++)
                     {
                         try
                         {
@@ -492,12 +489,16 @@ namespace GMailBackup
                                     g_RDOItem = f.Items.Add(0);
                                     // The MIME text is imported from a temporary .eml file written
                                     // next to the executable, and the file is deleted after the
-                                    // item is saved. If Import or Save throws, the delete is
-                                    // skipped and the temporary file stays.
-                                    g_RDOItem.Import(strEmlPath, 1024);
-                                    g_RDOItem.Save();
-
-                                    System.IO.File.Delete(strEmlPath);
+                                    // item is saved, or after Import or Save has thrown.
+                                    try
+                                    {
+                                        g_RDOItem.Import(strEmlPath, 1024);
+                                        g_RDOItem.Save();
+                                    }
+                                    finally
+                                    {
+                                        System.IO.File.Delete(strEmlPath);
+                                    }
 
                                     updateLog(f_logID);
                                     isSaved = true;
@@ -565,8 +566,10 @@ namespace GMailBackup
 
         public void splitNewPST(string f_fileName)
         {
-            // Each split starts a new RDO session. The fields then point at the new store, and
-            // every later findFolder call rebuilds the folder tree inside it.
+            // Each split logs off the session of the previous store and starts a new RDO session.
+            // The fields then point at the new store, and every later findFolder call rebuilds
+            // the folder tree inside it.
+            m_RDOSessionForDest.Logoff();
             m_RDOSessionForDest = new Redemption.RDOSessionClass();
             try
             {

@@ -174,10 +174,15 @@ namespace GMailBackup
             {
                 CreateProfile objCProfile = new CreateProfile();
                 objCProfile.Cancel += new CreateProfile.OnCancel(ViewHomePage);
+                BusinessAccessLayer.DownloadStart -= new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
                 BusinessAccessLayer.DownloadStart += new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
+                CreateProfile.LoadReport -= new CreateProfile.OnLoadReport(LoadControllReport);
                 CreateProfile.LoadReport += new CreateProfile.OnLoadReport(LoadControllReport);
+                Backup.CancelReport -= new Backup.OnCancelReport(ViewHomePage);
                 Backup.CancelReport += new Backup.OnCancelReport(ViewHomePage);
+                ExportManager.DisplayProgress -= new ExportManager.OnDisplayProgress(LoadControllBackupProgress);
                 ExportManager.DisplayProgress += new ExportManager.OnDisplayProgress(LoadControllBackupProgress);
+                Backup.BackupStart -= new Backup.OnBackupStart(DisableMenuItems);
                 Backup.BackupStart += new Backup.OnBackupStart(DisableMenuItems);
 
                 this.panelforUserControl.Controls.Clear();
@@ -186,9 +191,9 @@ namespace GMailBackup
 
                 this.panelforUserControl.Refresh();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                logException("LoadControllProfile", ex);
             }
         }
 
@@ -280,8 +285,9 @@ namespace GMailBackup
             
                 this.panelforUserControl.Refresh();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                logException("LoadControllViewProfile", ex);
             }
         }
 
@@ -294,9 +300,13 @@ namespace GMailBackup
         {
             try
             {
+                BusinessAccessLayer.DownloadStart -= new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
                 BusinessAccessLayer.DownloadStart += new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
+                History.LoadReportHistory -= new History.OnLoadReportHistory(LoadControllReport);
                 History.LoadReportHistory += new History.OnLoadReportHistory(LoadControllReport);
+                History.BackupResumeStart -= new History.OnBackupResumeStart(DisableMenuItems);
                 History.BackupResumeStart += new History.OnBackupResumeStart(DisableMenuItems);
+                History.CancelHistoryReport -= new History.OnCancelHistoryReport(ViewHomePage);
                 History.CancelHistoryReport += new History.OnCancelHistoryReport(ViewHomePage);
 
                 History objHistory = new History();
@@ -306,8 +316,9 @@ namespace GMailBackup
 
                 this.panelforUserControl.Refresh();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                logException("LoadControllHistoryReport", ex);
             }
         }
 
@@ -322,12 +333,17 @@ namespace GMailBackup
                 Backup objBackup = new Backup();
                 BusinessAccessLayer objBackupStart = new BusinessAccessLayer();
             
+                BusinessAccessLayer.DownloadStart -= new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
                 BusinessAccessLayer.DownloadStart += new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
+                CreateProfile.LoadReport -= new CreateProfile.OnLoadReport(LoadControllReport);
                 CreateProfile.LoadReport += new CreateProfile.OnLoadReport(LoadControllReport);
+                Backup.CancelReport -= new Backup.OnCancelReport(ViewHomePage);
                 Backup.CancelReport += new Backup.OnCancelReport(ViewHomePage);
+                ExportManager.DisplayProgress -= new ExportManager.OnDisplayProgress(LoadControllBackupProgress);
                 ExportManager.DisplayProgress += new ExportManager.OnDisplayProgress(LoadControllBackupProgress);
             
                 //Enabling/Diabling Menu items on event
+                Backup.BackupStart -= new Backup.OnBackupStart(DisableMenuItems);
                 Backup.BackupStart += new Backup.OnBackupStart(DisableMenuItems);
           
                 this.panelforUserControl.Controls.Clear();
@@ -338,8 +354,9 @@ namespace GMailBackup
 
                 this.panelforUserControl.Refresh();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                logException("LoadControllBackup", ex);
             }
         }
 
@@ -398,9 +415,9 @@ namespace GMailBackup
 
                 Application.DoEvents();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                logException("LoadControllReport", ex);
             }
         }
 
@@ -564,9 +581,9 @@ namespace GMailBackup
                 }
                 System.Diagnostics.Process.Start(path);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                logException("helpLink_clicked", ex);
             }
         }
 
@@ -744,9 +761,9 @@ namespace GMailBackup
                 }
                 System.Diagnostics.Process.Start(path);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                logException("helpContentsToolStripMenuItem_Click", ex);
             }
         }
 

@@ -78,6 +78,7 @@ namespace GMailBackup
             this.tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
             this.picHeader.Dock = DockStyle.Fill;
             this.panelforUserControl.Dock = DockStyle.Fill;
+            this.panelforUserControl.ControlRemoved += new ControlEventHandler(this.panelforUserControl_ControlRemoved);
             this.tableLayoutPanel1.Controls.Add(this.picHeader, 0, 0);
             this.tableLayoutPanel1.Controls.Add(this.panelforUserControl, 0, 1);
 
@@ -92,6 +93,14 @@ namespace GMailBackup
             this.MainMenuStrip = this.menuStrip_Main;
             this.Load += new System.EventHandler(this.FrmMain_Load);
             this.FormClosing += new FormClosingEventHandler(this.FrmMain_FormClosing);
+        }
+
+        /// <summary>
+        /// Disposes a screen once it is taken off the panel; every screen is made anew when shown.
+        /// </summary>
+        private void panelforUserControl_ControlRemoved(object sender, ControlEventArgs e)
+        {
+            e.Control.Dispose();
         }
     }
 }

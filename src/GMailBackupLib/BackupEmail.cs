@@ -165,6 +165,10 @@ namespace GMailBackupLib {
             {
                 m_objLogFile.Fatal("LogIn", ex);
             }
+            finally
+            {
+                objImapClient.Disconnect();
+            }
 
             return (bReturn);
         }
@@ -307,6 +311,10 @@ namespace GMailBackupLib {
                 m_objLogFile.Fatal(ex.Message);               
                 m_objLogFile.Fatal(ex.StackTrace);               
             }
+            finally
+            {
+                objImapClient.Disconnect();
+            }
 
             
             return (bReturn);
@@ -364,8 +372,8 @@ namespace GMailBackupLib {
                 Chilkat.Mailboxes boxes = getAllFolders(objImapClient, newPath);
 
                 // Raised with CallForResume before any folder is selected, so FolderName is still
-                // whatever it was from a previous run, or null.
-                if (OnFolderReadEvent != null)
+                // whatever it was from a previous run, or null. Not raised when listing failed.
+                if (OnFolderReadEvent != null && boxes != null)
                 {
 
                     String CallingType = "CallForResume";
@@ -480,6 +488,10 @@ namespace GMailBackupLib {
                 m_objLogFile.Fatal(ex.Message);
                 m_objLogFile.Fatal(ex.StackTrace);
             }  //  catch ends here
+            finally
+            {
+                objImapClient.Disconnect();
+            }
 
             // Returns true if at least one folder was processed, rather than the connection
             // result.
@@ -494,10 +506,8 @@ namespace GMailBackupLib {
             string filterRange = null;
             if (backupType == "RANGE" || backupType == "INCREMENTAL")
             {
-                // CompareTo compares the full timestamps, time of day included. Only exactly equal
-                // values give SENTON. The same day at different times falls through to
-                // SINCE/BEFORE.
-                if (dtFromDate.CompareTo(dtToDate) == 0)
+                // Only the days are compared, so the same day at different times gives SENTON.
+                if (dtFromDate.Date.CompareTo(dtToDate.Date) == 0)
                 {
 
                     filterRange = "SENTON " + dtFromDate.Date.Day + "-" + getMonthByName(dtFromDate.Date.Month) + "-" + dtFromDate.Date.Year.ToString();
@@ -625,13 +635,11 @@ namespace GMailBackupLib {
                                     }
 
                                     // The 3rd and 4th failures give up on this group. The window
-                                    // moves one more step, each missed slot is reported as
-                                    // NetworkInterrupt with a null email, and the count still to
-                                    // go is reduced.
+                                    // already points at the next group, each missed slot is
+                                    // reported as NetworkInterrupt with a null email, and the
+                                    // count still to go is reduced.
                                     if (networkIssueCount < 5)
                                     {
-                                        startIndex = startIndex + downloadGroupCount;
-                                        endIndex = endIndex + downloadGroupCount;
                                         if (OnMailReadEvent != null)
                                         {
                                             try
@@ -751,16 +759,15 @@ namespace GMailBackupLib {
                                                 // argument, with message and stack trace separated
                                                 // by '|'.
                                                 oExceptioMailSubject = ex.Message + "|" + ex.StackTrace;
+                                                objEmail = oExceptionEmail;
                                             }
 
                                             if (OnMailReadEvent != null)
                                             {
-                                                // objEmail is null when GetEmail threw. The outer
-                                                // catch then logs the NullReferenceException and no
-                                                // event is raised for that message.
                                                 System.String str = objEmail.Subject;
 
                                                 OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, objEmail, percentage, oExceptioMailSubject));
+                                                oExceptioMailSubject = null;
 
 
                                             }
@@ -885,11 +892,12 @@ namespace GMailBackupLib {
                         try
                         {
 
+                            int msgIdx = 0;
                             bool restartLoop = true;
                             while (restartLoop)
                             {
                             restartLoop = false;
-                            for (int j = 0; j <= bundle.MessageCount - 1; j++)
+                            for (int j = msgIdx; j <= bundle.MessageCount - 1; j++)
                             {
 
 
@@ -928,10 +936,9 @@ namespace GMailBackupLib {
                                                 {
                                                 }
 
-                                                // A null body reduces the count a second time, then
-                                                // the session is rebuilt and the bundle is walked
-                                                // again from index 0.
-                                                totIndiMsgCount = totIndiMsgCount - 1;
+                                                // The session is rebuilt, and the bundle is walked
+                                                // again from the message after the failed one.
+                                                msgIdx = j + 1;
                                                 impClient.Connect("imap.gmail.com");
                                                 impClient.Login(UName, PassWord);
                                                 impClient.SelectMailbox(this.FolderName);
@@ -944,6 +951,7 @@ namespace GMailBackupLib {
                                     catch (Exception exp)
                                     {
                                         cString = exp.Message + "|" + exp.StackTrace;
+                                        objEmail = oExceptionEmail;
                                     }
 
                                     if (OnMailReadEvent != null)
@@ -994,8 +1002,7 @@ namespace GMailBackupLib {
        
 
         /// <summary>
-        /// Walks the header-only fetch. It raises progress events but never OnMailReadEvent, and
-        /// recordsProcessed grows only when that event has a subscriber.
+        /// Walks the header-only fetch. It raises progress events but never OnMailReadEvent.
         /// </summary>
         public bool IterateHeaders(MessageSet ms, String fName, Chilkat.Imap impClient, String UName, String PassWord)
         {
@@ -1084,10 +1091,7 @@ namespace GMailBackupLib {
                                 percentage = 100 * (recordsProcessed) / ms.Count;
                                 Chilkat.Email objEmail = headerBundle.GetEmail(k);
 
-                                if (OnMailReadEvent != null)
-                                {
-                                    recordsProcessed += 1;
-                                }
+                                recordsProcessed += 1;
 
                             }                            
                             if (OnProgressEvent != null)
@@ -1141,9 +1145,9 @@ namespace GMailBackupLib {
     } // IterateHeaders end
 
         /// <summary>
-        /// Saves each message of the bundle as an .eml. It fetches each message again by sequence
-        /// number (the false argument), numbered from 1. On a null result it disconnects,
-        /// reconnects, logs in, and resumes at the next number.
+        /// Saves each message of the bundle as an .eml. It fetches each message again by its id in
+        /// mSet, the bundle's set. On a null result it disconnects, reconnects, logs in, selects
+        /// the folder fname again, and resumes at the next message.
         /// </summary>
         public void SaveEmlFromMSet(Chilkat.Imap ImapClient, Chilkat.EmailBundle eBundle, string fname, string userName, string passWord, Chilkat.MessageSet mSet)
         {
@@ -1168,7 +1172,7 @@ namespace GMailBackupLib {
                             catch
                             {
                             }
-                            email = ImapClient.FetchSingle(i, false);
+                            email = ImapClient.FetchSingle(mSet.GetId(i - 1), mSet.HasUids);
                             EmailClass eClass = new EmailClass(email);
                             // EmailClass is built before this check, so it can receive a null
                             // email.
@@ -1179,6 +1183,7 @@ namespace GMailBackupLib {
                                 startIndex = i + 1;
                                 ImapClient.Connect("imap.gmail.com");
                                 ImapClient.Login(userName, passWord);
+                                ImapClient.SelectMailbox(fname);
 
                                 restartLoop = true;
                                 break;
@@ -1243,10 +1248,15 @@ namespace GMailBackupLib {
             {
                 newFileName = newFileName.Replace(invalidChar, '_');
             }
-            Path = System.IO.Path.Combine(Path, newFileName);
+            string folderPath = Path;
+            Path = System.IO.Path.Combine(folderPath, newFileName);
+            // A name already taken in the folder gets a "_0", "_1", ... suffix, so each message
+            // has a file of its own.
+            for (int i = 0; File.Exists(Path); i++)
+            {
+                Path = System.IO.Path.Combine(folderPath, System.IO.Path.GetFileNameWithoutExtension(newFileName) + "_" + i + ".eml");
+            }
 
-                // The file is opened in append mode, so messages with the same cleaned subject in
-                // one folder end up in one file, one after another.
                 TextWriter mWriter = new StreamWriter(Path, true);
                 mWriter.WriteLine(str);
                 mWriter.Close();

@@ -8,7 +8,7 @@ namespace Chilkat
     {
         internal readonly List<int> Ids = new List<int>();
 
-        internal bool HasUids { get; set; } = true;
+        public bool HasUids { get; internal set; } = true;
 
         public int Count
         {

@@ -11,6 +11,7 @@ namespace Redemption
     public interface RDOSession
     {
         RDOPstStore LogonPstStore(string Path, int Format = 1, string DisplayName = null);
+        void Logoff();
     }
 
     public class RDOSessionClass : RDOSession
@@ -20,6 +21,11 @@ namespace Redemption
             if (!File.Exists(Path))
                 File.WriteAllText(Path, "Store: " + (DisplayName ?? System.IO.Path.GetFileNameWithoutExtension(Path)) + "\r\n");
             return new RDOPstStore(Path);
+        }
+
+        /// <summary>Nothing to release: the store file is opened only while a mail is appended.</summary>
+        public void Logoff()
+        {
         }
     }
 
