@@ -10,17 +10,17 @@ namespace GMailBackupLib
 
         public string UserName
         {
-            get { return m_userName; ;} set { m_userName = value; }
+            get { return m_userName; } set { m_userName = value; }
         }
 
         public int ErrorCode
         {
-            get { return m_errorCode; ;} internal set { m_errorCode = value; }
+            get { return m_errorCode; } internal set { m_errorCode = value; }
         }
 
         public string ErrorMessage
         {
-            get { return m_errorMessage; ;} set { m_errorMessage = value; }
+            get { return m_errorMessage; } set { m_errorMessage = value; }
         }
 
         public OnLoginFailureEventArgs(String userName, int errorCode, string errorMessage)
@@ -39,19 +39,19 @@ namespace GMailBackupLib
 
         public string UserName
         {
-            get { return m_userName; ;}
+            get { return m_userName; }
             set { m_userName = value; }
         }
 
         public int ErrorCode
         {
-            get { return m_errorCode; ;}
+            get { return m_errorCode; }
             internal set { m_errorCode = value; }
         }
 
         public string ErrorMessage
         {
-            get { return m_errorMessage; ;}
+            get { return m_errorMessage; }
             set { m_errorMessage = value; }
         }
 

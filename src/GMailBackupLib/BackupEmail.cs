@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using System.Threading;
 using GMailBackupLib.EmailBackupItems;
-using GMailBackupLib;
 using GMailBackupLib.Events;
 using System.Windows.Forms;
 using System.Configuration;
@@ -45,7 +44,6 @@ namespace GMailBackupLib {
         #endregion events
 
         public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("ErrorWarning");
-        private BackupEmail objBEmail;
         String Message;
 
         #region Private_Data_Member
@@ -93,7 +91,7 @@ namespace GMailBackupLib {
         /// Only stores the settings. No connection is made here; Start, StartResume and LogIn each
         /// connect on their own.
         /// </summary>
-        public BackupEmail(string userName, string password, int port, bool ssl, bool HAB, string activeDir)
+        public BackupEmail(string userName, string password, int port, bool ssl, bool headerAndBody, string activeDir)
         {
             // Read Configuration file & configure log
             log4net.Config.XmlConfigurator.Configure();
@@ -101,7 +99,7 @@ namespace GMailBackupLib {
             m_Password = password;  // set password
             m_PortNumber = port;    // set port Number
             m_sslBool = ssl;        // set sslbool 
-            m_HeaderAndBody = HAB;
+            m_HeaderAndBody = headerAndBody;
             m_activeDir = activeDir; //set active directory
 
             m_objLogFile.Error("Initialized");
@@ -221,9 +219,9 @@ namespace GMailBackupLib {
                                 m_objLogFile.Debug("Download stopped Explicity");
                                 return false;
                             }
-                            bReturn = objImapClient.SelectMailbox(boxes.GetName(i).ToString());
+                            bReturn = objImapClient.SelectMailbox(boxes.GetName(i));
 
-                            FolderName = boxes.GetName(i).ToString();
+                            FolderName = boxes.GetName(i);
                             // Skipped because Gmail's All Mail folder holds the same messages as
                             // the labels, so saving it would duplicate them.
                             if (FolderName == "[Gmail]/All Mail")
@@ -233,7 +231,7 @@ namespace GMailBackupLib {
 
                             if (OnFolderReadEvent != null)
                             {
-                                OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, Message, PercentageFolder));
+                                OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, Message, PercentageFolder));
                             }
                             // Share of folders reached so far. For example, folder 3 of 4 gives
                             // 100*3/4 = 75 in integer math.
@@ -245,12 +243,11 @@ namespace GMailBackupLib {
                             subfolderCount = subFolders.Count;
                                                       
 
-                            // With true, Search returns UIDs rather than sequence numbers, so the
-                            // ids stay stable across the reconnects that IterateMails makes.
-                            bool sUid = true;
                             string filterRange = getFilterString(dtFromDate, dtToDate, backupType);
 
-                            MessageSet usefulMessages = objImapClient.Search(filterRange, sUid);
+                            // With true, Search returns UIDs rather than sequence numbers, so the
+                            // ids stay stable across the reconnects that IterateMails makes.
+                            MessageSet usefulMessages = objImapClient.Search(filterRange, true);
 
 
                             if (usefulMessages != null && usefulMessages.Count != 0)
@@ -273,7 +270,7 @@ namespace GMailBackupLib {
 
                                 if (OnEmptyFolderReadEvent != null)
                                 {
-                                    OnEmptyFolderReadEvent(this, new OnEmptyFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, Message, PercentageFolder));
+                                    OnEmptyFolderReadEvent(this, new OnEmptyFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, Message, PercentageFolder));
                                 }
                             }
 
@@ -284,7 +281,7 @@ namespace GMailBackupLib {
                             // not record this folder as finished.
                             if (OnFolderReadEvent != null && m_stopDownLoading != true)
                             {
-                                OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, "Completed", PercentageFolder));
+                                OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, "Completed", PercentageFolder));
 
                             }
                         }
@@ -375,9 +372,7 @@ namespace GMailBackupLib {
                 // whatever it was from a previous run, or null. Not raised when listing failed.
                 if (OnFolderReadEvent != null && boxes != null)
                 {
-
-                    String CallingType = "CallForResume";
-                    OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, CallingType, PercentageFolder));
+                    OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, "CallForResume", PercentageFolder));
                 }
 
                 if (boxes != null)
@@ -391,17 +386,15 @@ namespace GMailBackupLib {
                         }
                         // The return value is overwritten when a folder is processed, so the final
                         // result only tells whether at least one folder went through.
-                        folderReadFlag = objImapClient.SelectMailbox(boxes.GetName(i).ToString());
-                        FolderName = boxes.GetName(i).ToString();
+                        folderReadFlag = objImapClient.SelectMailbox(boxes.GetName(i));
+                        FolderName = boxes.GetName(i);
                         if (FolderName == "[Gmail]/All Mail")
                         {
                             continue;
                         }
                         if (OnFolderReadEvent != null)
                         {
-
-                            String CallingType = "CallForResume";
-                            OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, CallingType, PercentageFolder));
+                            OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, "CallForResume", PercentageFolder));
                         }
                         // skip the folders which were downloaded previously
 
@@ -413,20 +406,18 @@ namespace GMailBackupLib {
                             subfolderCount = subFolders.Count;
                           
 
-                            bool sUid = true;
-
                             string filterRange = getFilterString(dtFromDate, dtToDate, backupType);
 
-                            MessageSet usefulMessages = objImapClient.Search(filterRange, sUid);
+                            MessageSet usefulMessages = objImapClient.Search(filterRange, true);
 
 
                             // resume the in-progress folders from the last downloaded message
-                            foreach (DictionaryEntry patientEntry in f_hashTableInProgressFolders)
+                            foreach (DictionaryEntry folderEntry in f_hashTableInProgressFolders)
                             {
-                                if (FolderName == patientEntry.Key.ToString())
+                                if (FolderName == folderEntry.Key.ToString())
                                 {
 
-                                    int downloadedUID = Convert.ToInt32(patientEntry.Value);
+                                    int downloadedUID = Convert.ToInt32(folderEntry.Value);
 
                                     MessageSet NewusefulMessages = new MessageSet();
                                     // If the stored position is at or past the hit count, the new
@@ -462,14 +453,14 @@ namespace GMailBackupLib {
                             {
                                 if (OnEmptyFolderReadEvent != null)
                                 {
-                                    OnEmptyFolderReadEvent(this, new OnEmptyFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, Message, PercentageFolder));
+                                    OnEmptyFolderReadEvent(this, new OnEmptyFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, Message, PercentageFolder));
                                 }
                             }
 
                             folderReadFlag = true;
                             if (OnFolderReadEvent != null && m_stopDownLoading != true)
                             {
-                                OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, "imap.gmail.com", FolderName, newPath, boxes.Count, subfolderCount, "Completed", PercentageFolder));
+                                OnFolderReadEvent(this, new OnFolderReadEventArgs(m_UserName, GmailBackupEngineConstants.IMAP_SERVER_NAME, FolderName, newPath, boxes.Count, subfolderCount, "Completed", PercentageFolder));
 
 
                             }
@@ -596,14 +587,11 @@ namespace GMailBackupLib {
                                 m_objLogFile.Debug("check 1 " + k);
 
 
-                                EmailBundle headerBundle = new EmailBundle();
-                                EmailBundle bundle = new EmailBundle();
-
                                 // Headers and bodies come from two separate fetches of the same
                                 // set. Index j is assumed to mean the same message in both
                                 // bundles.
-                                headerBundle = impClient.FetchHeaders(subsetMSG);
-                                bundle = impClient.FetchBundle(subsetMSG);
+                                EmailBundle headerBundle = impClient.FetchHeaders(subsetMSG);
+                                EmailBundle bundle = impClient.FetchBundle(subsetMSG);
                                 // The window moves forward before the result is checked. The retry
                                 // branch moves it back again.
                                 startIndex = startIndex + downloadGroupCount;
@@ -628,7 +616,7 @@ namespace GMailBackupLib {
                                         k = k - 1;
 
                                         m_objLogFile.Debug("fetchBundleRetries" + networkIssueCount);
-                                        impClient.Connect("imap.gmail.com");
+                                        impClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                                         impClient.Login(UName, PassWord);
                                         impClient.SelectMailbox(this.FolderName);
                                         continue;
@@ -647,7 +635,7 @@ namespace GMailBackupLib {
                                                 m_objLogFile.Debug("IN -> bundle.MessageCount == 0");
                                                 for (int missedIndex = localIndex; missedIndex < downloadGroupCount; missedIndex++)
                                                 {
-                                                    OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, null, percentage, "NetworkInterrupt"));
+                                                    OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, null, percentage, "NetworkInterrupt"));
                                                 }
                                             }
                                             catch (Exception)
@@ -656,7 +644,7 @@ namespace GMailBackupLib {
                                         }
                                         totIndiMsgCount = totIndiMsgCount - (downloadGroupCount - localIndex);
                                         m_objLogFile.Debug("fetchBundleRetries" + networkIssueCount);
-                                        impClient.Connect("imap.gmail.com");
+                                        impClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                                         impClient.Login(UName, PassWord);
                                         impClient.SelectMailbox(this.FolderName);
                                         continue;
@@ -667,7 +655,7 @@ namespace GMailBackupLib {
                                     if (OnMailReadEvent != null)
                                     {
                                         m_objLogFile.Debug("IN -> bundle.MessageCount == 0");
-                                        OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, null, percentage, "NetworkInterrupt"));
+                                        OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, null, percentage, "NetworkInterrupt"));
                                     }
                                     m_objLogFile.Debug("IN -> m_stopDownLoading = true");
                                     m_stopDownLoading = true;
@@ -676,7 +664,7 @@ namespace GMailBackupLib {
 
                                 int msgIdx = 0;
 
-                                String oExceptioMailSubject = null;
+                                String mailErrorText = null;
                                 m_objLogFile.Debug("Else part");
                                 // A successful fetch resets the failure streak, so only
                                 // consecutive empty fetches count toward the limits.
@@ -729,7 +717,7 @@ namespace GMailBackupLib {
                                                             // The failed message is reported with its
                                                             // header-only copy so handlers can show which mail
                                                             // was lost.
-                                                            OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, oExceptionEmail, percentage, oExceptioMailSubject));
+                                                            OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, oExceptionEmail, percentage, mailErrorText));
                                                         }
                                                     }
 
@@ -742,7 +730,7 @@ namespace GMailBackupLib {
                                                     msgIdx = j + 1;
 
                                                     Thread.Sleep(20000);
-                                                    impClient.Connect("imap.gmail.com");
+                                                    impClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                                                     impClient.Login(UName, PassWord);
                                                     impClient.SelectMailbox(this.FolderName);
                                                     restartLoop = true;
@@ -758,7 +746,7 @@ namespace GMailBackupLib {
                                                 // The error text travels to handlers as the last
                                                 // argument, with message and stack trace separated
                                                 // by '|'.
-                                                oExceptioMailSubject = ex.Message + "|" + ex.StackTrace;
+                                                mailErrorText = ex.Message + "|" + ex.StackTrace;
                                                 objEmail = oExceptionEmail;
                                             }
 
@@ -766,8 +754,8 @@ namespace GMailBackupLib {
                                             {
                                                 System.String str = objEmail.Subject;
 
-                                                OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, objEmail, percentage, oExceptioMailSubject));
-                                                oExceptioMailSubject = null;
+                                                OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, objEmail, percentage, mailErrorText));
+                                                mailErrorText = null;
 
 
                                             }
@@ -808,7 +796,7 @@ namespace GMailBackupLib {
                         try
                     {
                      
-                        System.String cString = null;
+                        System.String mailErrorText = null;
 
 
                             MessageSet ex_ms = new MessageSet();
@@ -832,12 +820,9 @@ namespace GMailBackupLib {
                             }
 
 
-                            EmailBundle headerBundle = new EmailBundle();
-                            EmailBundle bundle = new EmailBundle();
-                       
-                            headerBundle = impClient.FetchHeaders(ex_ms);
+                            EmailBundle headerBundle = impClient.FetchHeaders(ex_ms);
                         
-                            bundle = impClient.FetchBundle(ex_ms);
+                            EmailBundle bundle = impClient.FetchBundle(ex_ms);
                                    
 
 
@@ -859,7 +844,7 @@ namespace GMailBackupLib {
                                         try
                                         {
                                             m_objLogFile.Debug("IN -> bundle.MessageCount == 0");
-                                            OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, null, percentage, "NetworkInterrupt"));
+                                            OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, null, percentage, "NetworkInterrupt"));
 
                                         }
                                         catch (Exception)
@@ -870,7 +855,7 @@ namespace GMailBackupLib {
 
 
                                     Thread.Sleep(20000);
-                                    impClient.Connect("imap.gmail.com");
+                                    impClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                                     impClient.Login(UName, PassWord);
                                     impClient.SelectMailbox(this.FolderName);
 
@@ -927,7 +912,7 @@ namespace GMailBackupLib {
                                                 {
                                                     if (OnMailReadEvent != null)
                                                     {
-                                                        OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, oExceptionEmail, percentage, null));
+                                                        OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, oExceptionEmail, percentage, null));
                                                     }
 
                                                 }
@@ -939,7 +924,7 @@ namespace GMailBackupLib {
                                                 // The session is rebuilt, and the bundle is walked
                                                 // again from the message after the failed one.
                                                 msgIdx = j + 1;
-                                                impClient.Connect("imap.gmail.com");
+                                                impClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                                                 impClient.Login(UName, PassWord);
                                                 impClient.SelectMailbox(this.FolderName);
 
@@ -950,7 +935,7 @@ namespace GMailBackupLib {
 
                                     catch (Exception exp)
                                     {
-                                        cString = exp.Message + "|" + exp.StackTrace;
+                                        mailErrorText = exp.Message + "|" + exp.StackTrace;
                                         objEmail = oExceptionEmail;
                                     }
 
@@ -958,8 +943,8 @@ namespace GMailBackupLib {
                                     {
                                         System.String str = objEmail.Subject;
 
-                                        OnMailReadEvent(this, new OnMailReadEventArgs(UName, "imap.gmail.com", fName, newPath, objEmail, percentage, cString));
-                                        cString = null;
+                                        OnMailReadEvent(this, new OnMailReadEventArgs(UName, GmailBackupEngineConstants.IMAP_SERVER_NAME, fName, newPath, objEmail, percentage, mailErrorText));
+                                        mailErrorText = null;
                                     }
 
                                 }
@@ -1023,7 +1008,7 @@ namespace GMailBackupLib {
 
                 while (loopMsgCount > 0)
                 {
-                    int divCount = (int)(loopMsgCount / partialMsgCount);
+                    int divCount = loopMsgCount / partialMsgCount;
                     totalParts = divCount + 1;
                     PercentageFolder = 100 / totalParts;
                     Message = "Downloading.";
@@ -1181,7 +1166,7 @@ namespace GMailBackupLib {
                                 ImapClient.Disconnect();
 
                                 startIndex = i + 1;
-                                ImapClient.Connect("imap.gmail.com");
+                                ImapClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                                 ImapClient.Login(userName, passWord);
                                 ImapClient.SelectMailbox(fname);
 
@@ -1337,18 +1322,16 @@ namespace GMailBackupLib {
         /// </summary>
         internal Chilkat.Mailboxes getAllFolders(Chilkat.Imap imap, string FPath)
         {
-            Chilkat.Mailboxes FolderCount = null;
+            Chilkat.Mailboxes folders = null;
 
-            string FParentPath = "*";
-
-            string FolderPath = FPath;
+            string mailboxPattern = "*";
            
 
             try
             {
 
-                FolderCount = imap.ListMailboxes(FolderPath, FParentPath);  
-                if (FolderCount == null)
+                folders = imap.ListMailboxes(FPath, mailboxPattern);  
+                if (folders == null)
                 {
                     return null;
                 }
@@ -1360,7 +1343,7 @@ namespace GMailBackupLib {
             }
 
 
-            return FolderCount;
+            return folders;
         }
        
         #endregion UnRead Count
@@ -1382,13 +1365,12 @@ namespace GMailBackupLib {
             
             try
             {
-                result = imapClient.Connect("imap.gmail.com");
+                result = imapClient.Connect(GmailBackupEngineConstants.IMAP_SERVER_NAME);
                 if (result == true)
                 {
                     if (ConnectionSuccessEvent != null)
                     {
-                        BackupErrorMessages oBackupErrorMessages = new BackupErrorMessages();
-                        ConnectionSuccessEvent(this, new ConnectionSuccessEventArgs("imap.gmail.com", 3, "LOGIN TO THE SERVER SUCCESSFUL."));
+                        ConnectionSuccessEvent(this, new ConnectionSuccessEventArgs(GmailBackupEngineConstants.IMAP_SERVER_NAME, 3, BackupErrorMessages.CONNECTION_SUCCESS));
                     }
 
                     if (Username != null && Password != null)
@@ -1399,16 +1381,14 @@ namespace GMailBackupLib {
 
                             if (OnLoginSuccessEvent != null)
                             {
-                                BackupErrorMessages oBackupErrorMessages = new BackupErrorMessages();
-                                OnLoginSuccessEvent(this, new OnLoginSuccessEventArgs(m_UserName, 4, "LOGIN SUCCEEDED."));
+                                OnLoginSuccessEvent(this, new OnLoginSuccessEventArgs(m_UserName, 4, BackupErrorMessages.AUTHENTICATION_SUCCESS));
                             }
                         }
                         else
                         {
                             if (OnLoginFailureEvent != null)
                             {
-                                BackupErrorMessages oBackupErrorMessages = new BackupErrorMessages();
-                                OnLoginFailureEvent(this, new OnLoginFailureEventArgs(m_UserName, 2, "LOGIN FAILED BECAUSE OF INCORRECT USER NAME AND PASSWORD."));
+                                OnLoginFailureEvent(this, new OnLoginFailureEventArgs(m_UserName, 2, BackupErrorMessages.AUTHENTICATION_FAILED));
                             }
                         }
                     }
@@ -1418,10 +1398,9 @@ namespace GMailBackupLib {
                     m_ErrorMessage = imapClient.LastErrorText;
                     if (ConnectionFailureEvent != null)
                     {
-                        BackupErrorMessages oBackupErrorMessages = new BackupErrorMessages();
-                        ConnectionFailureEvent(this, new ConnectionFailureEventArgs("imap.gmail.com", 3, "CONNECTION TO THE IMAP SERVER FAILED."));
+                        ConnectionFailureEvent(this, new ConnectionFailureEventArgs(GmailBackupEngineConstants.IMAP_SERVER_NAME, 3, BackupErrorMessages.CONNECTION_FAILED));
                     }
-                    m_objLogFile.Error("CONNECTION TO THE IMAP SERVER FAILED.");
+                    m_objLogFile.Error(BackupErrorMessages.CONNECTION_FAILED);
                 }
 
             }
