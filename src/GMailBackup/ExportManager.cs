@@ -130,14 +130,7 @@ namespace GMailBackup
                 newPath = System.IO.Path.Combine(newPath, newFileName);
                 System.IO.Directory.CreateDirectory(newPath);
 
-                if (backupType == "INCREMENTAL")
-                {
-                    newFileName = downloadStartTimeFolderName;
-                }
-                else
-                {
-                    newFileName = downloadStartTimeFolderName;
-                }
+                newFileName = downloadStartTimeFolderName;
                 newPath = System.IO.Path.Combine(newPath, newFileName);
                 System.IO.Directory.CreateDirectory(newPath);
 
@@ -170,18 +163,11 @@ namespace GMailBackup
                 Path = System.IO.Path.Combine(Path, newFileName);
                 System.IO.Directory.CreateDirectory(Path);
 
-                if (backupType == "INCREMENTAL")
-                {
-                    newFileName = downloadStartTimeFolderName;
-                }
-                else
-                {
-                    newFileName = downloadStartTimeFolderName;
-                }
+                newFileName = downloadStartTimeFolderName;
                 Path = System.IO.Path.Combine(Path, newFileName);
 
                 // On resume, the run folder is expected to exist already. The folder-level
-                // CreateDirectory below still runs in both branches.
+                // CreateDirectory below still runs in both cases.
                 if (!ISRESUME)
                 {
                     System.IO.Directory.CreateDirectory(Path);
@@ -245,14 +231,7 @@ namespace GMailBackup
 
                 Path = System.IO.Path.Combine(Path, newFileName);
                 finalPath = Path;
-                if (!ISRESUME)
-                {
-                    System.IO.Directory.CreateDirectory(Path);
-                }
-                else
-                {
-                    System.IO.Directory.CreateDirectory(Path);
-                }
+                System.IO.Directory.CreateDirectory(Path);
                 // Unlike folder names, '/' is replaced here, so the subject always stays a single
                 // file name.
                 string subject = email.Subject.ToString();
@@ -375,7 +354,7 @@ namespace GMailBackup
                 string[] colName = { "LOGID", "ERRORTYPE", "ERRORTEXT", "STACKTRACE" };
                 // ex.StackTrace is null for an exception that was never thrown. That case fails
                 // here and is caught below, so the error row is not written.
-                string[] valueF = { f_logID.ToString(), "Error(Saving)", ex.Message.ToString(), ex.StackTrace.ToString() };
+                string[] valueF = { f_logID.ToString(), "Error(Saving)", ex.Message, ex.StackTrace.ToString() };
                 m_objDAM.InsertErrorDetail(colName, valueF, true);
 
                 // Counts each failed item. The status row is already set to Error(Saving) by the
@@ -407,8 +386,8 @@ namespace GMailBackup
         }
 
         Redemption.RDOSession m_RDOSessionForDest;
-        Redemption.RDOPstStore g_RDOPstStoreDest;
-        Redemption.RDOFolder g_RDOFolderDest;
+        Redemption.RDOPstStore m_RDOPstStoreDest;
+        Redemption.RDOFolder m_RDOFolderDest;
 
         public void createPST(string f_fileName, bool ISRESUME)
         {
@@ -419,8 +398,8 @@ namespace GMailBackup
                     m_RDOSessionForDest = new Redemption.RDOSessionClass();
                     // On resume, the existing PST is opened and kept, with no delete and no
                     // ValidateIPMTree.
-                    g_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(f_fileName, 2);
-                    g_RDOFolderDest = g_RDOPstStoreDest.IPMRootFolder;
+                    m_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(f_fileName, 2);
+                    m_RDOFolderDest = m_RDOPstStoreDest.IPMRootFolder;
                 }
                 catch (Exception ex)
                 {
@@ -442,9 +421,9 @@ namespace GMailBackup
                     }
                     if (m_RDOSessionForDest == null)
                         return;
-                    g_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(f_fileName, 1, ObjectHolder.PROFILENAME);
-                    g_RDOPstStoreDest.ValidateIPMTree();
-                    g_RDOFolderDest = g_RDOPstStoreDest.IPMRootFolder;
+                    m_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(f_fileName, 1, ObjectHolder.PROFILENAME);
+                    m_RDOPstStoreDest.ValidateIPMTree();
+                    m_RDOFolderDest = m_RDOPstStoreDest.IPMRootFolder;
                 }
                 catch (Exception ex)
                 {
@@ -482,18 +461,16 @@ namespace GMailBackup
                                     string path = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
                                     string strEmlPath = generateTempEMLPath(email, path);
 
-                                    Redemption.RDOMail g_RDOItem = null;
                                     f = findFolder(folderName);
-                                    string strSubject = email.Subject;
 
-                                    g_RDOItem = f.Items.Add(0);
+                                    Redemption.RDOMail rdoItem = f.Items.Add(0);
                                     // The MIME text is imported from a temporary .eml file written
                                     // next to the executable, and the file is deleted after the
                                     // item is saved, or after Import or Save has thrown.
                                     try
                                     {
-                                        g_RDOItem.Import(strEmlPath, 1024);
-                                        g_RDOItem.Save();
+                                        rdoItem.Import(strEmlPath, 1024);
+                                        rdoItem.Save();
                                     }
                                     finally
                                     {
@@ -580,8 +557,8 @@ namespace GMailBackup
                 }
                 if (m_RDOSessionForDest == null)
                     return;
-                g_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(f_fileName, 1, "PrinoVex Gmail Backup");
-                g_RDOFolderDest = g_RDOPstStoreDest.IPMRootFolder;
+                m_RDOPstStoreDest = m_RDOSessionForDest.LogonPstStore(f_fileName, 1, Constants.PRODUCTNAME);
+                m_RDOFolderDest = m_RDOPstStoreDest.IPMRootFolder;
             }
             catch (Exception ex)
             {
@@ -597,7 +574,7 @@ namespace GMailBackup
             string[] sourceFolderNames = null;
 
             sourceFolderNames = f_strSourceFolderPath.Split('/');
-            parent = g_RDOFolderDest;
+            parent = m_RDOFolderDest;
 
             string folderName = null;
             string sourceFolderName = null;
