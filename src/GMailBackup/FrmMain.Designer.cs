@@ -331,7 +331,6 @@ namespace GMailBackup
             {
                 toolStripButton_Home.Enabled = true;
                 Backup objBackup = new Backup();
-                BusinessAccessLayer objBackupStart = new BusinessAccessLayer();
             
                 BusinessAccessLayer.DownloadStart -= new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
                 BusinessAccessLayer.DownloadStart += new BusinessAccessLayer.OnDownloadStart(LoadControllBackupProgress);
@@ -453,7 +452,7 @@ namespace GMailBackup
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void toolStripMenuItem2_Click(object sender, EventArgs e)
+        private void historyToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.toolStripBtn_CreateProfile.Enabled = true;
             this.toolStripBtn_Backup.Enabled = true;
@@ -570,7 +569,7 @@ namespace GMailBackup
         {
             try
             {
-                string path = Application.StartupPath.ToString();
+                string path = Application.StartupPath;
                 if (Common.ConfigurationManager.HELPEXTENSION == "pdf")
                 {
                     path = path + "\\" + "Help.pdf";
@@ -741,7 +740,7 @@ namespace GMailBackup
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void toolStripButtonBuy_Click(object sender, EventArgs e)
         {
 		    System.Diagnostics.Process.Start("IExplore.exe", Common.ConfigurationManager.BUYLINK);
         }
@@ -750,7 +749,7 @@ namespace GMailBackup
         {
             try
             {
-                string path = Application.StartupPath.ToString();
+                string path = Application.StartupPath;
                 if (Common.ConfigurationManager.HELPEXTENSION == "pdf")
                 {
                     path = path + "\\" + "Help.pdf";

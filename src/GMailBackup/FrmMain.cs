@@ -52,7 +52,7 @@ namespace GMailBackup
             this.createToolStripMenuItem.Click += new System.EventHandler(this.createToolStripMenuItem_Click);
             this.viewToolStripMenuItem.Click += new System.EventHandler(this.viewToolStripMenuItem_Click);
             this.backupToolStripMenuItem.Click += new System.EventHandler(this.backupToolStripMenuItem_Click);
-            this.historyToolStripMenuItem.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+            this.historyToolStripMenuItem.Click += new System.EventHandler(this.historyToolStripMenuItem_Click);
             this.exitToolStripMenuItem1.Click += new System.EventHandler(this.exitToolStripMenuItem1_Click);
             this.helpContentsToolStripMenuItem.Click += new System.EventHandler(this.helpContentsToolStripMenuItem_Click);
             this.supportToolStripMenuItem.Click += new System.EventHandler(this.supportToolStripMenuItem_Click);
@@ -66,7 +66,7 @@ namespace GMailBackup
             this.toolStripBtn_Backup.Click += new System.EventHandler(this.toolStripBtn_Backup_Click);
             this.toolStripBtn_History.Click += new System.EventHandler(this.toolStripBtn_History_Click);
             this.toolStripBtn_Support.Click += new System.EventHandler(this.toolStripBtn_Support_Click);
-            this.toolStripButtonBuy.Click += new System.EventHandler(this.toolStripButton1_Click);
+            this.toolStripButtonBuy.Click += new System.EventHandler(this.toolStripButtonBuy_Click);
             this.toolStripBtn_Exit.Click += new System.EventHandler(this.toolStripBtn_Exit_Click);
 
             // Header and the panel the screens are shown in
